@@ -1,0 +1,220 @@
+using System;
+using System.Data;
+using Sybase.Data.AseClient;
+
+namespace HkExchangeSystem
+{
+    public static class DbObject
+    {
+        private static string _ConnectionString = ""; //数据连接串
+        private static AseConnection _Conn;
+
+        static DbObject()
+        {
+            _ConnectionString = new SystemDatabaseConfiguration().DbConnectionString;
+            _Conn = new AseConnection(_ConnectionString);
+        }
+
+        public static string ConnectionString
+        {
+            set 
+            { 
+                _ConnectionString = value;
+                _Conn = new AseConnection(_ConnectionString);
+            }
+
+            get { return _ConnectionString; }
+        }
+
+        public static AseConnection AseConnection
+        {
+            get { return _Conn; }
+        }
+
+        public static int ExecSql(string sql)
+        {
+            AseCommand cmd = new AseCommand(sql, _Conn);
+            _Conn.Open();
+            int ret = cmd.ExecuteNonQuery();
+            _Conn.Close();
+
+            return ret;
+        }
+
+        public static void ExecProc(string sql)
+        {
+            AseCommand cmd = new AseCommand(sql, _Conn);
+            _Conn.Open();
+            cmd.ExecuteReader();
+            _Conn.Close();
+        }
+
+        public static Object ExecScalar(string sql)
+        {
+            AseCommand cmd = new AseCommand(sql, _Conn);
+            _Conn.Open();
+            Object ret = cmd.ExecuteScalar();
+            _Conn.Close();
+
+            return ret;
+        }
+
+        public static Object ExecScalar(string sql, params AseParameter[] parameters)
+        {
+            AseCommand cmd = new AseCommand(sql, _Conn);
+            foreach (AseParameter p in parameters)
+                cmd.Parameters.Add(p);
+            _Conn.Open();
+            Object ret = cmd.ExecuteScalar();
+            _Conn.Close();
+
+            return ret;
+        }
+
+        public static AseDataReader ExecReader(string sql)
+        {
+            AseConnection myConnection = new AseConnection(_ConnectionString);
+            AseCommand myCommand = new AseCommand(sql, myConnection);
+            myConnection.Open();
+            AseDataReader myReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
+
+            return myReader;
+        }
+
+        public static AseDataReader ExecReader(string sql, params AseParameter[] parameters)
+        {
+            AseConnection myConnection = new AseConnection(_ConnectionString);
+            AseCommand myCommand = new AseCommand(sql, myConnection);
+            foreach (AseParameter p in parameters)
+                myCommand.Parameters.Add(p);
+            myConnection.Open();
+            AseDataReader myReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
+
+            return myReader;
+        }
+
+        public static DataTableEx GetDataSource(string sql)
+        {
+            AseDataAdapter da = new AseDataAdapter(sql, _Conn);
+            DataTableEx dtEx = new DataTableEx();
+
+            da.Fill(dtEx);
+            return dtEx;
+        }
+
+        public static DataTableEx GetDataSourceSchema(string sql)
+        {
+            AseDataAdapter da = new AseDataAdapter(sql, _Conn);
+            DataTableEx dtEx = new DataTableEx();
+
+            da.FillSchema(dtEx, SchemaType.Source);
+            return dtEx;
+        }
+
+        public static DataSetEx GetDataSetEx(string sql)
+        {
+            AseDataAdapter da = new AseDataAdapter(sql, _Conn);
+            DataSetEx dsEx = new DataSetEx();
+
+            da.Fill(dsEx);
+            return dsEx;
+        }
+
+        public static DataSetEx GetDataSetEx(string sql, params AseParameter[] parameters)
+        {
+            AseDataAdapter da = new AseDataAdapter(sql, _Conn);
+            foreach (AseParameter p in parameters)
+                da.SelectCommand.Parameters.Add(p);
+            DataSetEx dsEx = new DataSetEx();
+
+            da.Fill(dsEx);
+            return dsEx;
+        }
+
+        public static DateTime GetDateTime()
+        { 
+            DateTime dt = Convert.ToDateTime(ExecScalar("Select GetDate()"));
+            return dt;
+        }
+
+        public static void CloseConnection()
+        { 
+            _Conn.Close();
+        }
+    }
+
+    public class DataTableEx : DataTable  
+    {
+        public DataTableEx()
+            : base()
+        {
+        }
+
+        public DataTableEx(string tableName)
+            : base(tableName)
+        {
+        }
+
+        private bool ColumnEqual(object objectA, object objectB)
+        {
+            if (objectA == DBNull.Value && objectB == DBNull.Value) //  both are DBNull.Value   
+                return true;
+            if (objectA == DBNull.Value || objectB == DBNull.Value) //  only one is DBNull.Value   
+                return false;
+            return objectA.Equals(objectB);  // value type standard comparison   
+        }
+
+        private bool RowEqual(DataRow rowA, DataRow rowB, DataColumnCollection columns)
+        {
+            bool equal = true;
+            for (int i = 0; i < columns.Count; i++)
+            {
+                equal &= ColumnEqual(rowA[columns[i].ColumnName], rowB[columns[i].ColumnName]);
+            }
+            return equal;
+        }
+
+        public DataTableEx SelectDistinct(string tableName, string fieldName)
+        {
+            DataTableEx dtEx = new DataTableEx(tableName);
+            dtEx.Columns.Add(fieldName, this.Columns[fieldName].DataType);
+            object lastValue = null;
+            foreach (DataRow dr in this.Select("", fieldName))
+            {
+                if (lastValue == null || !(ColumnEqual(lastValue, dr[fieldName])))
+                {
+                    lastValue = dr[fieldName];
+                    dtEx.Rows.Add(new object[] { lastValue });
+                }
+            }
+            return dtEx;
+        }
+
+        public DataTableEx SelectDistinct(string tableName, string[] fieldNames)
+        {
+            DataTableEx dtEx = new DataTableEx(tableName);
+            object[] lastValues = new object[fieldNames.Length];
+            string sFieldNames = "";
+            for (int i = 0; i < fieldNames.Length; i++)
+            {
+                dtEx.Columns.Add(fieldNames[i], this.Columns[fieldNames[i]].DataType);
+                sFieldNames += fieldNames[i] + ",";
+            }
+            sFieldNames = sFieldNames.Remove(sFieldNames.Length - 1, 1);
+            DataRow lastRow = null;
+            foreach (DataRow dr in this.Select("", sFieldNames))
+            {
+                if (lastRow == null || !(RowEqual(lastRow, dr, dtEx.Columns)))
+                {
+                    lastRow = dr;
+                    for (int i = 0; i < fieldNames.Length; i++)
+                    {
+                        lastValues[i] = dr[fieldNames[i]];
+                    }
+                    dtEx.Rows.Add(lastValues);
+                }
+            }
+            return dtEx;
+        }
+    }
+}
