@@ -4,7 +4,7 @@ using Sybase.Data.AseClient;
 
 namespace HkExchangeSystem
 {
-    public static class DbObject
+    public static partial class DbObject
     {
         private static string _ConnectionString = ""; //数据连接串
         private static AseConnection _Conn;

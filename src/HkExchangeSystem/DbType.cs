@@ -1,25 +1,10 @@
 namespace HkExchangeSystem
 {
-    public abstract class DbType
+    public abstract partial class DbType
     {
-         protected string typeno;
-         protected string typename;
-
-
          public string TypeNo
          {
              get { return typeno; }
          }
-         public string TypeName
-         {
-             get { return typename; }
-         }
-        protected abstract void DbGetType();
-
-        protected DbType(string typeno)
-        {
-            this.typeno = typeno;
-            DbGetType();
-        }
     }
 }

@@ -1,8 +1,9 @@
 /*
  * Loads cards, terminals, terminal program versions, article types and articles from a Sybase ASE
  * database, and keeps the settings file and shared enums and structs. Every SQL statement goes
- * through DbObject, which builds its command on the shared Service.DbConn and turns each
- * AseException into a plain Exception whose Source names the failing helper. Card, Pos,
+ * through DbObject (partly declared here, partly in DbObject.cs), whose helpers build their
+ * commands on its shared connection; ExecSqlCmd turns each AseException into a plain Exception
+ * whose Source names the failing helper. Card, Pos,
  * PosVersion, Article and the DbType subclasses each read one row by key in their constructor.
  * Several of them then construct further objects from that row's foreign keys, so building one
  * object can run a chain of queries. ConfigClass opens one mapped config file once and saves it
@@ -50,113 +51,11 @@ namespace HkExchangeSystem
 
     #region DbObject 类 数据访问对象
     /// <summary>
-    /// Holds static helpers only. Each one builds its command on Service.DbConn, and none of them
-    /// opens or closes that connection here.
+    /// The second half of DbObject (DbObject.cs holds the rest). ExecSqlCmd builds its command on
+    /// DbObject's own shared connection and opens and closes it around the command, as ExecSql does.
     /// </summary>
-    class DbObject
+    static partial class DbObject
     {
-        /// <summary>
-        /// 取数据信息
-        /// </summary>
-        /// <param name="sqlstr"></param>
-        /// <returns></returns>
-        public static DataSetEx GetDataSetEx(string sqlstr)
-        {
-            // Fill adds the result tables to this DataSetEx. Callers in this file read it only
-            // through RowCount and the [row, column] indexer.
-            DataSetEx ds = new DataSetEx();
-            AseDataAdapter adapter = new AseDataAdapter(sqlstr, Service.DbConn);
-            try
-            {
-                // Only AseException is caught here; any other exception passes through unchanged.
-                adapter.Fill(ds);
-            }
-            catch (AseException dbex)
-            {
-                // The rethrown exception carries the server message after a Chinese 'database
-                // server error' prefix, and its Source tells which helper failed.
-                Exception ex = new Exception("数据库服务器错误" + dbex.Message);
-                ex.Source = "DbObject.GetDataSetEx";
-                throw ex;
-            }
-            return ds;
-        }
-
-        /// <summary>
-        /// 取数据信息（带参数）
-        /// </summary>
-        /// <param name="sqlstr"></param>
-        /// <param name="paras"></param>
-        /// <returns></returns>
-        public static DataSetEx GetDataSetEx(string sqlstr, params AseParameter[] paras)
-        {
-            DataSetEx ds = new DataSetEx();
-            AseCommand cmd = new AseCommand(sqlstr, Service.DbConn);
-            // Parameters are added in the order given, and names such as @typeno must match the
-            // placeholders written in sqlstr.
-            foreach (AseParameter para in paras)
-                cmd.Parameters.Add(para);
-            AseDataAdapter adapter = new AseDataAdapter(cmd);
-            try
-            {
-                adapter.Fill(ds);
-            }
-            catch (AseException dbex)
-            {
-                Exception ex = new Exception("数据库服务器错误" + dbex.Message);
-                ex.Source = "DbObject.GetDataSetEx";
-                throw ex;
-            }
-            return ds;
-        }
-
-        /// <summary>
-        /// 执行查询语句
-        /// </summary>
-        /// <param name="sqlstr"></param>
-        /// <returns></returns>
-        public static AseDataReader ExecReader(string sqlstr)
-        {
-            // The reader is returned still open, so the caller must Close it, as the list form of
-            // Article.GetSysArtNo does.
-            AseCommand cmd = new AseCommand(sqlstr, Service.DbConn);
-            try
-            {
-                return cmd.ExecuteReader();
-            }
-            catch (AseException dbex)
-            {
-                Exception ex = new Exception("数据库服务器错误" + dbex.Message);
-                ex.Source = "DbObject.ExecReader";
-                throw ex;
-            }
-        }
-
-        /// <summary>
-        /// 执行查询语句（带参数）
-        /// </summary>
-        /// <param name="sqlstr"></param>
-        /// <param name="paras"></param>
-        /// <returns></returns>
-        public static AseDataReader ExecReader(string sqlstr, params AseParameter[] paras)
-        {
-            // Same as the plain form, but the values travel as parameters instead of being written
-            // into the SQL text.
-            AseCommand cmd = new AseCommand(sqlstr, Service.DbConn);
-            foreach (AseParameter para in paras)
-                cmd.Parameters.Add(para);
-            try
-            {
-                return cmd.ExecuteReader();
-            }
-            catch (AseException dbex)
-            {
-                Exception ex = new Exception("数据库服务器错误" + dbex.Message);
-                ex.Source = "DbObject.ExecReader";
-                throw ex;
-            }
-        }
-
         //生成查询参数
         public static AseParameter MakeParam(string name, string value)
         {
@@ -170,10 +69,11 @@ namespace HkExchangeSystem
         {
             // Returns the affected row count from ExecuteNonQuery; for example, an update touching
             // three rows gives 3.
-            AseCommand cmd = new AseCommand(sqlstr, Service.DbConn);
+            AseCommand cmd = new AseCommand(sqlstr, _Conn);
             int num;
             try
             {
+                _Conn.Open();
                 num = cmd.ExecuteNonQuery();
             }
             catch (AseException dbex)
@@ -182,6 +82,10 @@ namespace HkExchangeSystem
                 ex.Source = "DbObject.ExecSqlCmd";
                 throw ex;
             }
+            finally
+            {
+                _Conn.Close();
+            }
             return num;
         }
     }
@@ -189,7 +93,7 @@ namespace HkExchangeSystem
 
     #region DbType 类 数据字典对象基类
     //数据字典对象基类
-    public abstract class DbType
+    public abstract partial class DbType
     {
         /// <summary>
         /// Both fields start empty. When the lookup finds no row, TypeName and ToString stay empty.
@@ -710,20 +614,19 @@ namespace HkExchangeSystem
 
         public void WriteValue(string SectionName, string SectionValue)
         {
-            // The section must already exist as a ConfigSectionData. It is removed and added back
-            // with the new value before the save.
+            // The section must already exist as a ConfigSectionData. Its value is changed in place
+            // before the save (Mono keeps a removed section's declaration, so adding it back fails).
             ConfigSectionData tmpSection = (ConfigSectionData)Config.GetSection(SectionName);
-            Config.Sections.Remove(SectionName);
             tmpSection.value = SectionValue;
-            Config.Sections.Add(SectionName, tmpSection);
             Config.Save(System.Configuration.ConfigurationSaveMode.Minimal);
         }
 
         public void DeleteValue(string SectionName)
         {
-            // Removes the section from Config and saves the file straight away.
+            // Removes the section from Config and saves the file straight away (forced: Mono skips a
+            // Minimal save in which only a removal changed).
             Config.Sections.Remove(SectionName);
-            Config.Save(System.Configuration.ConfigurationSaveMode.Minimal);
+            Config.Save(System.Configuration.ConfigurationSaveMode.Minimal, true);
         }
     }
     #endregion

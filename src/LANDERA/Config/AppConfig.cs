@@ -17,6 +17,14 @@ namespace LANDERA.Config
         }
 
         /// <summary>
+        /// 配置文件中的appSettings（每次从文件读取：Mono的RefreshSection不会重新读取文件）
+        /// </summary>
+        private static KeyValueConfigurationCollection AppSettings
+        {
+            get { return ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings; }
+        }
+
+        /// <summary>
         /// 判断配置文件是否存在
         /// </summary>
         public static bool IsExistConfigurationFile()
@@ -31,11 +39,11 @@ namespace LANDERA.Config
         /// <returns></returns>
         public static string GetAppConfig(string strKey)
         {
-            foreach (string key in ConfigurationManager.AppSettings)
+            foreach (string key in AppSettings.AllKeys)
             {
                 if (key == strKey)
                 {
-                    return ConfigurationManager.AppSettings[strKey];
+                    return AppSettings[strKey].Value;
                 }
             }
             return null;
@@ -44,7 +52,7 @@ namespace LANDERA.Config
         public static void UpdateAppConfig(string newKey, string newValue)
         {
             bool exist = false;
-            foreach (string key in ConfigurationManager.AppSettings)
+            foreach (string key in AppSettings.AllKeys)
             {
                 if (key == newKey)
                 {
