@@ -48,7 +48,7 @@ namespace HkExchangeSystem
         public bool IsContainBranch(string BrachNo) 
         {
             string strSql = "select c_branchno from t_branch where c_ofbank = '" + SqlText.Escape(bankno) + "' and c_branchno = '" + SqlText.Escape(BrachNo) + "'";
-            return DbObject.ExecSql(strSql) > 0;
+            return DbObject.ExecScalar(strSql) != null;
         }
 
         public bool IsContainBranch(Branch branch) { return IsContainBranch(branch.BranchNo); }
