@@ -80,3 +80,4 @@ insert into t_taskdetail values ('202612010001', '000101', 1, '1001', '1002', '2
 insert into t_taskdetail values ('202612010001', '000102', 2, '1001', '1002', '2026-12-01 10:00:00', 4);
 insert into t_taskartinfo values ('202612010001', '000101', 1, 'A0001', 'B01');
 insert into t_taskartinfo values ('202612010001', '000101', 1, 'A0002', 'B02');
+insert into t_article values ('A0012', '400002', '020201', '000401', 1);
