@@ -14,7 +14,7 @@ namespace Sybase.Data.AseClient
         public AseDataAdapter(string selectCommandText, AseConnection connection)
             : this(new AseCommand(selectCommandText, connection)) { }
 
-        public AseDataAdapter(AseCommand selectCommand)
+        private AseDataAdapter(AseCommand selectCommand)
         {
             this.selectCommand = selectCommand;
         }
