@@ -13,11 +13,11 @@ namespace HkExchangeSystem.Tests
     {
         public FingerPrintTests() { TestDb.Reset(); }
 
-        // 152x200 的手指图像：每 119 字节一段，段的灰度随 step 变化
-        private static string Finger(string name, int step)
+        // 152x200 的手指图像：每 119 字节一段，段的灰度随 step 变化，整体加亮 shift
+        private static string Finger(string name, int step, int shift = 0)
         {
             byte[] img = new byte[30400];
-            for (int i = 0; i < img.Length; i++) img[i] = (byte)(i / 119 * step % 256);
+            for (int i = 0; i < img.Length; i++) img[i] = (byte)Math.Min(255, i / 119 * step % 256 + shift);
             string path = Path.Combine(TestDb.Dir, name);
             File.WriteAllBytes(path, img);
             return path;
@@ -51,6 +51,10 @@ namespace HkExchangeSystem.Tests
             Assert.True(FingerPrint.CheckFingerPrint("E004", 5));
             Assert.True(FingerPrint.CheckFingerPrint(fi));
             Assert.False(FingerPrint.CheckFingerPrint("E003", 5));
+
+            Environment.SetEnvironmentVariable("MXFP_FINGER", Finger("finger-a2.raw", 3, 6));
+            Assert.True(FingerPrint.CheckFingerPrint("E004", 3));
+            Assert.False(FingerPrint.CheckFingerPrint("E004", 9));
 
             Environment.SetEnvironmentVariable("MXFP_FINGER", Finger("finger-b.raw", 11));
             Assert.False(FingerPrint.CheckFingerPrint("E004", 5));

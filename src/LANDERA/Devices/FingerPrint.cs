@@ -101,7 +101,7 @@ namespace LANDERA.Devices
                     {
                         tmpfpModel[j - 256 * (i - 1)] = fpModel[j];
                     }
-                    bool bSuccessful = FingerPrint.CompareFingerAndModel(tmpfpModel, charaBmp, 3);
+                    bool bSuccessful = FingerPrint.CompareFingerAndModel(tmpfpModel, charaBmp, safelevel);
                     if (bSuccessful)
                         return true;
                 }
