@@ -43,7 +43,7 @@ namespace HkExchangeSystem.Tests
             Assert.True(hs.HSSetNetNode(port, 7));
             Assert.True(hs.HSSetOperTypeName(port, "交接"));
             Assert.True(hs.HSClearOper(port));
-            Assert.True(hs.HSSetArtInfo(port, new[] { "现金箱", "凭证" }, new[] { "100001", "2002" }, new[] { "10", "500" }, new[] { "6", "4" }, new[] { "1", "0" }));
+            Assert.True(hs.HSSetArtInfo(port, new[] { "现金票据箱", "凭证" }, new[] { "100001", "2002" }, new[] { "10", "500" }, new[] { "6", "4" }, new[] { "1", "0" }));
             Assert.True(hs.HSClearPreRec(port));
             Assert.True(hs.HSSetNodeInfo(port, "0101", "西湖支行"));
             Assert.True(hs.HSSetPosInfo(port, "1234567890"));
@@ -57,9 +57,9 @@ namespace HkExchangeSystem.Tests
                 "命令 0x84 长度 1: 操作员号长度 4",
                 "命令 0x85 长度 1: 物品编号长度 3",
                 "命令 0x86 长度 1: 节点号 7",
-                "命令 0x87 长度 6: 操作类型名称 交接",
+                "命令 0x87 长度 4: 操作类型名称 交接",
                 "命令 0x88 长度 0: 清除操作列表",
-                "命令 0x89 长度 20: 物品 1/2 编号 100001 编号长度 06 最大数量 0010 下一项 01 名称 现金箱",
+                "命令 0x89 长度 20: 物品 1/2 编号 100001 编号长度 06 最大数量 0010 下一项 01 名称 现金票据箱",
                 "命令 0x89 长度 20: 物品 2/2 编号 200200 编号长度 04 最大数量 0500 下一项 00 名称 凭证",
                 "命令 0x90 长度 0: 清除预处理流水",
                 "命令 0x91 长度 30: 节点信息 节点号 0101 名称 西湖支行",
@@ -79,9 +79,9 @@ namespace HkExchangeSystem.Tests
             Assert.Equal("物品编号字符太多", Assert.Throws<ApplicationException>(() => hs.HSSetArtInfo("x", new[] { "箱" }, new[] { "1234567" }, one, one, one)).Message);
             Assert.Equal("物品编号长度字符太多", Assert.Throws<ApplicationException>(() => hs.HSSetArtInfo("x", new[] { "箱" }, new[] { "12" }, one, new[] { "1234567" }, one)).Message);
             Assert.Equal("物品最大数量字符太多", Assert.Throws<ApplicationException>(() => hs.HSSetArtInfo("x", new[] { "箱" }, new[] { "12" }, new[] { "1234567" }, one, one)).Message);
-            Assert.Equal("名称字符太长", Assert.Throws<ApplicationException>(() => hs.HSSetArtInfo("x", new[] { "现金箱现金箱" }, new[] { "12" }, one, one, one)).Message);
+            Assert.Equal("名称字符太长", Assert.Throws<ApplicationException>(() => hs.HSSetArtInfo("x", new[] { "现金票据箱子" }, new[] { "12" }, one, one, one)).Message);
             Assert.Equal("物品编号为2位字符", Assert.Throws<ApplicationException>(() => hs.HSSetCurrencyInfo("x", one, new[] { "元" })).Message);
-            Assert.Equal("名称字符太长", Assert.Throws<ApplicationException>(() => hs.HSSetCurrencyInfo("x", new[] { "01" }, new[] { "人民币人民币" })).Message);
+            Assert.Equal("名称字符太长", Assert.Throws<ApplicationException>(() => hs.HSSetCurrencyInfo("x", new[] { "01" }, new[] { "人民币人民币人民币" })).Message);
             Assert.Equal("000", HandSet.Fill("0", 3));
             Assert.Equal("", HandSet.Fill(" ", 0));
 

@@ -237,7 +237,7 @@ namespace LANDERA.Devices
         /// <returns></returns>
         public bool HSSetOperTypeName(string sPort, string typeName)
         {
-            byte[] bytTmp = System.Text.Encoding.Default.GetBytes(typeName);
+            byte[] bytTmp = System.Text.Encoding.GetEncoding("gb2312").GetBytes(typeName);
             if (HSConnect(sPort))
                 if (HSData(COMM_NAME_OPERTYPE, (byte)bytTmp.Length, bytTmp))
                 {
@@ -393,7 +393,7 @@ namespace LANDERA.Devices
         /// <returns></returns>
         public bool HSSetPosInfo(string sPort,string posno)
         {
-            byte[] bytSrc = Encoding.Default.GetBytes(posno);
+            byte[] bytSrc = Encoding.GetEncoding("gb2312").GetBytes(posno);
             for (int k = 0; k < bytSrc.Length / 2; k++)
             {
 			    bytSrc[k] = (byte)((bytSrc[2 * k] << 4) & 0xF0 | (bytSrc[2 * k + 1] & 0x0F));
@@ -524,7 +524,7 @@ namespace LANDERA.Devices
 
         private static int GetByteLength(string text)
         {
-            return System.Text.Encoding.Default.GetBytes(text).Length;
+            return System.Text.Encoding.GetEncoding("gb2312").GetBytes(text).Length;
         }
         /// <summary>
         /// 将字符串转换成字节数组
@@ -537,7 +537,7 @@ namespace LANDERA.Devices
             {
                 throw new Exception("要转Byte的字符串不能为空！");
             }
-            byte[] TempByte = System.Text.Encoding.Default.GetBytes(Value);
+            byte[] TempByte = System.Text.Encoding.GetEncoding("gb2312").GetBytes(Value);
             return TempByte;
         }
         #endregion
