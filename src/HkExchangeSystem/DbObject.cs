@@ -35,8 +35,15 @@ namespace HkExchangeSystem
         {
             AseCommand cmd = new AseCommand(sql, _Conn);
             _Conn.Open();
-            int ret = cmd.ExecuteNonQuery();
-            _Conn.Close();
+            int ret;
+            try
+            {
+                ret = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                _Conn.Close();
+            }
 
             return ret;
         }
@@ -45,16 +52,29 @@ namespace HkExchangeSystem
         {
             AseCommand cmd = new AseCommand(sql, _Conn);
             _Conn.Open();
-            cmd.ExecuteReader();
-            _Conn.Close();
+            try
+            {
+                cmd.ExecuteReader();
+            }
+            finally
+            {
+                _Conn.Close();
+            }
         }
 
         public static Object ExecScalar(string sql)
         {
             AseCommand cmd = new AseCommand(sql, _Conn);
             _Conn.Open();
-            Object ret = cmd.ExecuteScalar();
-            _Conn.Close();
+            Object ret;
+            try
+            {
+                ret = cmd.ExecuteScalar();
+            }
+            finally
+            {
+                _Conn.Close();
+            }
 
             return ret;
         }
@@ -65,8 +85,15 @@ namespace HkExchangeSystem
             foreach (AseParameter p in parameters)
                 cmd.Parameters.Add(p);
             _Conn.Open();
-            Object ret = cmd.ExecuteScalar();
-            _Conn.Close();
+            Object ret;
+            try
+            {
+                ret = cmd.ExecuteScalar();
+            }
+            finally
+            {
+                _Conn.Close();
+            }
 
             return ret;
         }

@@ -33,6 +33,14 @@ namespace HkExchangeSystem.Tests
         }
 
         [Fact]
+        public void SharedConnectionClosesAfterServerError()
+        {
+            Assert.Throws<AseException>(() => DbObject.ExecSql("update t_nothing set c_x = 1"));
+            Assert.Throws<AseException>(() => DbObject.ExecScalar("select c_x from t_nothing"));
+            Assert.Equal("02", DbObject.ExecScalar("select min(c_bankno) from t_bank"));
+        }
+
+        [Fact]
         public void ScalarAndReaderTakeParameters()
         {
             Assert.Equal("建设银行", DbObject.ExecScalar("select c_bankname from t_bank where c_bankno = @no", new AseParameter("@no", "04")));

@@ -211,8 +211,14 @@ namespace LANDERA.Devices
             AseCommand cmd = new AseCommand(sql, conn);
             cmd.Parameters.Add("@finger", AseDbType.Image, model.Length);
             cmd.Parameters["@finger"].Value = model;
-            int id = cmd.ExecuteNonQuery();
-            conn.Close();
+            try
+            {
+                int id = cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                conn.Close();
+            }
             return model;
         }
 
