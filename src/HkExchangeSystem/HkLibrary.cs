@@ -71,6 +71,7 @@ namespace HkExchangeSystem
             }           
 
             start = 0; bankNo = string.Empty;
+            Dictionary<string, int> lastBlock = new Dictionary<string, int>();//网点最后写入的数据块在块列表中的位置
             for (int i = 0; i < tcs.DetailInfo.Count; i++)
             {
                 if (!string.IsNullOrEmpty(tcs.DetailInfo[i].OfUnit))
@@ -100,7 +101,7 @@ namespace HkExchangeSystem
                     start = -1;
                     for (int s = 0; s < i; s++)
                     {
-                        if (tcs.DetailInfo[s].SysNodeNo == tcs.DetailInfo[i].SysNodeNo)
+                        if (tcs.DetailInfo[s].SysNodeNo == tcs.DetailInfo[i].SysNodeNo && tcs.DetailInfo[s].ExchgMode == ExchgMode.UnFetch)
                         {
                             start = s;
                             break;
@@ -113,18 +114,14 @@ namespace HkExchangeSystem
                     bankNo = tcs.DetailInfo[i].SysNodeNo;
                     ushort bdl = (ushort)(bd.Length / 2 + 4);
 
-                    start = -1;
-                    for (int s = i + 1; s < tcs.DetailInfo.Count; s++)
-                    {
-                        if (tcs.DetailInfo[s].SysNodeNo == tcs.DetailInfo[i].SysNodeNo)
-                        {
-                            start = s;
-                            break;
-                        }
+                    if (lastBlock.TryGetValue(bankNo, out start))
+                    {//同网点的上一数据块链到本块
+                        BlockHead bh = tf.BlockHeadList[start];
+                        bh.NextBlockAddress = address;
+                        tf.BlockHeadList[start] = bh;
                     }
-                    if (start < 0)
-                        tf.BlockHeadList.Add(new BlockHead(bdl, 0, bd, 0));
-                    else tf.BlockHeadList.Add(new BlockHead(bdl, (ushort)(address + bdl), bd, (ushort)(address + bdl) / 2)); 
+                    lastBlock[bankNo] = tf.BlockHeadList.Count;
+                    tf.BlockHeadList.Add(new BlockHead(bdl, 0, bd, 0));
                     address += bdl;
                 }
             }
@@ -782,7 +779,7 @@ namespace HkExchangeSystem
 
             for (int i = 0; i < sysNodeList.Count; i++)
             {
-                if (i > maxNodeSize) break;
+                if (i >= maxNodeSize) break;
                 ushort address = (ushort)CardOper.Hex2Int(sbData.ToString(i * 4 + adr * 2, 4), 4);
 
                 if (address < 8 + maxNodeSize * 2) break;//"指定分支机构的"块头"起始地址"

@@ -61,6 +61,23 @@ namespace HkExchangeSystem.Tests
         }
 
         [Fact]
+        public void UnitBlocksChainPerPointPastOtherAndSkippedEntries()
+        {
+            TaskStruct ts = new TaskStruct();
+            ts.TaskNo = "202612010003";
+            ts.DetailInfo = new List<TaskDetailStruct> {
+                Detail("000102", "000201", ExchgMode.Fetched, "001003", "001004", new DateTime(2026, 12, 1, 10, 0, 0), Art("020201", null, "A0009")),
+                Detail("000201", "000201", ExchgMode.UnFetch, "001003", "001004", new DateTime(2026, 12, 1, 10, 1, 0), Art("020201", null, "A0008")),
+                Detail("000102", "000201", ExchgMode.UnFetch, "001003", "001004", new DateTime(2026, 12, 1, 10, 2, 0), Art("020201", null, "A0009")),
+                Detail("000201", "000201", ExchgMode.UnFetch, "001003", "001004", new DateTime(2026, 12, 1, 10, 3, 0), Art("020201", null, "A0008")),
+                Detail("000201", "000201", ExchgMode.Fetched, "001003", "001004", new DateTime(2026, 12, 1, 10, 4, 0), Art("020201", null, "A0008")) };
+            TaskStruct back = new TaskStruct();
+            CardArtInfo.ReduceTaskInfo(new StringBuilder(CardArtInfo.BuildTaskInfo(ts)), new List<string> { "000201", "000102" }, ref back);
+            Assert.Equal(new[] { "000201 10:01 A0008", "000201 10:03 A0008", "000102 10:02 A0009" },
+                back.DetailInfo.Select(d => d.SysNodeNo + d.ExchgTime.ToString(" HH:mm ") + d.ArtInfo.Single().SysArtNo.Single()).ToArray());
+        }
+
+        [Fact]
         public void BuiltFileReadsBackOnVersion01()
         {
             TaskStruct back = new TaskStruct();
