@@ -15,8 +15,8 @@ namespace HkExchangeSystem
         public static List<ExchgGroup> GetExchgGroup(DateTime dt, Line line) 
         {
             List<ExchgGroup> list = new List<ExchgGroup>();
-            string strSql = "select c_carno from t_tactic where c_syslineno = '" + SqlText.Escape(line.SysLineNo) + "' and datediff(day,c_date,'" + dt.ToString() + "') = 0";
-            DataSetEx dse = DbObject.GetDataSetEx(strSql);
+            string strSql = "select c_carno from t_tactic where c_syslineno = '" + SqlText.Escape(line.SysLineNo) + "' and datediff(day,c_date,@date) = 0";
+            DataSetEx dse = DbObject.GetDataSetEx(strSql, new AseParameter("@date", dt));
             for (int i = 0; i < dse.RowCount; i++)
             {
                 list.Add(new ExchgGroup(dse[i, "c_carno"].ToString()));
@@ -33,8 +33,8 @@ namespace HkExchangeSystem
         public static List<Line> GetLine(DateTime dt, ExchgGroup group)
         {
             List<Line> list = new List<Line>();
-            string strSql = "select c_syslineno from t_tactic where c_carno = '" + SqlText.Escape(group.CarNo) + "' and datediff(day,c_date,'" + dt.ToString() + "') = 0";
-            DataSetEx dse = DbObject.GetDataSetEx(strSql);
+            string strSql = "select c_syslineno from t_tactic where c_carno = '" + SqlText.Escape(group.CarNo) + "' and datediff(day,c_date,@date) = 0";
+            DataSetEx dse = DbObject.GetDataSetEx(strSql, new AseParameter("@date", dt));
             for (int i = 0; i < dse.RowCount; i++)
             {
                 list.Add(new Line(dse[i, "c_syslineno"].ToString()));

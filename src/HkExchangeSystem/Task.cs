@@ -96,10 +96,9 @@ namespace HkExchangeSystem
         /// <returns></returns>
         public static string NewTaskNo(DateTime taskDate)
         {
-            string strSql = "select max(right(c_taskno,4)) from t_task where convert(char(8),cast('" + taskDate.ToString() +
-                "' as datetime), 112) = left(c_taskno,8)";
+            string strSql = "select max(right(c_taskno,4)) from t_task where convert(char(8),cast(@taskdate as datetime), 112) = left(c_taskno,8)";
             string strLogNewNo;
-            string strMarNo = DbObject.ExecScalar(strSql).ToString();
+            string strMarNo = DbObject.ExecScalar(strSql, new AseParameter("@taskdate", taskDate)).ToString();
             if (string.IsNullOrEmpty(strMarNo))
                 strLogNewNo = "0001";
             else
@@ -127,9 +126,9 @@ namespace HkExchangeSystem
             string syslineno = (line == null) ? "%" : SqlText.Escape(line.SysLineNo);
             string state = (taskState.HasValue) ? ((int)taskState.Value).ToString() : "%";
 
-            string strSql = "select c_taskno from t_task where convert(char(8), cast('" + taskDate.ToString() + "' as datetime), 112) = left(c_taskno,8)" +
+            string strSql = "select c_taskno from t_task where convert(char(8), cast(@taskdate as datetime), 112) = left(c_taskno,8)" +
             " and c_lineno like '" + syslineno + "' and c_state like '" + state + "'";
-            DataSetEx dse = DbObject.GetDataSetEx(strSql);
+            DataSetEx dse = DbObject.GetDataSetEx(strSql, new AseParameter("@taskdate", taskDate));
             for (int i = 0; i < dse.RowCount; i++)
             {
                 list.Add(new Task(dse[i, "c_taskno"].ToString()));
@@ -146,9 +145,9 @@ namespace HkExchangeSystem
         {
             List<Task> list = new List<Task>();
             string strSql = "select t_task.c_taskno from t_task left join t_taskexchggroup ON t_task.c_taskno = t_taskexchggroup.c_taskno " +
-                "where convert(char(8), cast('" + taskDate.ToString() + "' as datetime), 112) = left(t_task.c_taskno,8) " +
+                "where convert(char(8), cast(@taskdate as datetime), 112) = left(t_task.c_taskno,8) " +
                 "and t_taskexchggroup.c_exchanger1 = '" + SqlText.Escape(empInfo.SysEmpNo) + "' and t_task.c_state = " + (int)taskState;
-            DataSetEx dse = DbObject.GetDataSetEx(strSql);
+            DataSetEx dse = DbObject.GetDataSetEx(strSql, new AseParameter("@taskdate", taskDate));
             for (int i = 0; i < dse.RowCount; i++)
             {
                 list.Add(new Task(dse[i, "c_taskno"].ToString()));

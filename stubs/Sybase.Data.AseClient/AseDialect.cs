@@ -1,8 +1,8 @@
 /*
  * 替身：ASE 服务器的 Transact-SQL 方言。项目中写死的 Sybase 语句原样保留，这里把 SQLite 没有的写法
  * 改写成 SQLite 的等价写法并真实计算：select top N、delete T where、insert T values、left/right、
- * getdate()、datediff(day,a,b)、convert(char(8), cast('…' as datetime), 112)。
- * 字符串形式的日期按当前区域性解析（与 DateTime.ToString() 写出的格式一致）。
+ * getdate()、datediff(day,a,b)、convert(char(8), cast('…' 或 @参数 as datetime), 112)。
+ * 字符串形式的日期如服务器按其默认语言（us_english）解析：不看客户端的区域性，年在前为年月日，否则为月日年。
  */
 using System;
 using System.Globalization;
@@ -30,9 +30,11 @@ namespace Sybase.Data.AseClient
                     throw new AseException("不支持的 datediff 单位：" + m.Groups[1].Value);
                 return "datediff(";
             }, Opt);
-            sql = Regex.Replace(sql, @"\bconvert\s*\(\s*char\s*\(\s*(\d+)\s*\)\s*,\s*cast\s*\(\s*'([^']*)'\s*as\s+datetime\s*\)\s*,\s*(\d+)\s*\)", m =>
+            sql = Regex.Replace(sql, @"\bconvert\s*\(\s*char\s*\(\s*(\d+)\s*\)\s*,\s*cast\s*\(\s*(?:'([^']*)'|(@\w+))\s*as\s+datetime\s*\)\s*,\s*(\d+)\s*\)", m =>
             {
-                if (m.Groups[3].Value != "112") throw new AseException("不支持的 convert 样式：" + m.Groups[3].Value);
+                if (m.Groups[4].Value != "112") throw new AseException("不支持的 convert 样式：" + m.Groups[4].Value);
+                if (m.Groups[3].Success) // 日期参数以 yyyy-MM-dd HH:mm:ss 文本交给 SQLite
+                    return "substr(strftime('%Y%m%d', " + m.Groups[3].Value + "), 1, " + m.Groups[1].Value + ")";
                 DateTime? dt = ParseDate(m.Groups[2].Value);
                 if (dt == null) throw new AseException("无法转换为日期：" + m.Groups[2].Value);
                 string s = dt.Value.ToString("yyyyMMdd");
@@ -46,8 +48,7 @@ namespace Sybase.Data.AseClient
         {
             if (value is DateTime) return (DateTime)value;
             DateTime dt;
-            if (DateTime.TryParse(Convert.ToString(value), CultureInfo.CurrentCulture, DateTimeStyles.None, out dt)
-                || DateTime.TryParse(Convert.ToString(value), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
+            if (DateTime.TryParse(Convert.ToString(value), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
                 return dt;
             return null;
         }

@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using HkExchangeSystem;
 
@@ -49,6 +51,19 @@ namespace HkExchangeSystem.Tests
             ExchgGroup group = new ExchgGroup("CAR01");
             Assert.Equal("L001", Tactic.GetLine(new DateTime(2026, 12, 1, 23, 59, 0), group).Single().SysLineNo);
             Assert.Equal("L002", Tactic.GetLine(new DateTime(2026, 12, 2, 0, 0, 1), group).Single().SysLineNo);
+        }
+
+        [Fact]
+        public void TacticByDayUnderDayFirstCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                Assert.Equal("CAR01", Tactic.GetExchgGroup(new DateTime(2026, 12, 1, 15, 30, 0), new Line("L001")).Single().CarNo);
+                Assert.Equal("L002", Tactic.GetLine(new DateTime(2026, 12, 2, 0, 0, 1), new ExchgGroup("CAR01")).Single().SysLineNo);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]

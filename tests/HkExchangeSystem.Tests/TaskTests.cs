@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Xunit;
 using HkExchangeSystem;
 
@@ -49,6 +51,21 @@ namespace HkExchangeSystem.Tests
             Assert.Equal("202612010002", Task.GetTaskByLine(day, null, TaskState.StateGenerate).Single().TaskNo);
             Assert.Equal("202612010001", Task.GetTaskByEmployee(day, new Employee("E001"), TaskState.StateDispatch).Single().TaskNo);
             Assert.Empty(Task.GetTaskByEmployee(day, new Employee("E001"), TaskState.StateGenerate));
+        }
+
+        [Fact]
+        public void TaskDayUnderDayFirstCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                DateTime day = new DateTime(2026, 12, 1, 12, 0, 0);
+                Assert.Equal("202612010003", Task.NewTaskNo(day));
+                Assert.Equal("202612010001", Task.GetTaskByLine(day, new Line("L001")).Single().TaskNo);
+                Assert.Equal("202612010001", Task.GetTaskByEmployee(day, new Employee("E001"), TaskState.StateDispatch).Single().TaskNo);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
     }
 }
