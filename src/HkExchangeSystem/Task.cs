@@ -225,6 +225,7 @@ namespace HkExchangeSystem
                         {
                             int number = (int)dr["c_number"] + 1;
                             dr["c_number"] = number;
+                            if (number > maxArtNoColumnShowed) continue;//超出显示的列数只计数
                             dr["c_sysartno" + number.ToString()] = taskArtInfo.Article.SysArtNo;
                             dr["c_artno" + number.ToString()] = taskArtInfo.Article.ArtNo;
                             dr["c_bagno" + number.ToString()] = taskArtInfo.BagNo;

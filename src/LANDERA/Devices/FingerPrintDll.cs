@@ -103,13 +103,13 @@ namespace LANDERA.Devices
         public static extern int IsMxGetImage();
 
         [DllImport("mxUsbDriver.dll", EntryPoint = "mxGetDeviceVersion")]
-        public static extern void mxGetDeviceVersion(string szVersion);
+        public static extern void mxGetDeviceVersion(StringBuilder szVersion);
 
         [DllImport("mxUsbDriver.dll", EntryPoint = "mxSetDeviceSN")]
         public static extern int mxSetDeviceSN(StringBuilder szDeviceNo, int iLength);
 
         [DllImport("mxUsbDriver.dll", EntryPoint = "mxGetDeviceSN")]
-        public static extern int mxGetDeviceSN(string szDeviceNo);
+        public static extern int mxGetDeviceSN(StringBuilder szDeviceNo);
 
         [DllImport("mxUsbDriver.dll", EntryPoint = "mxRaw2Bmp")]
         public static extern int mxRaw2Bmp(byte[] pBmp, byte[] pRaw, int X, int Y);
