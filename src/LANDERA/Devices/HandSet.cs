@@ -69,7 +69,8 @@ namespace LANDERA.Devices
             _HsSerialPort.DiscardOutBuffer();
             try
             {
-                HSCommand(COMM_ACK);
+                if (!HSCommand(COMM_ACK))
+                    throw new Exception();
             }
             catch
             {
@@ -275,6 +276,8 @@ namespace LANDERA.Devices
             byte[][] bytTmp = new byte[10][];
             byte[] bytSub;
             int n=0;
+            if (artMaxNum.Length > 10)
+                throw new ApplicationException("物品种类太多");
 
            for (int i =0;i<artMaxNum.Length;i++)
            {
@@ -299,7 +302,7 @@ namespace LANDERA.Devices
                bytSub = StringToBcd(strTmp);
                bytTmp[i][n++] = bytSub[0];
 
-               if (artMaxNum[i].Length > 6)     ///最大数量
+               if (artMaxNum[i].Length > 4)     ///最大数量
                    throw new ApplicationException("物品最大数量字符太多");
                strTmp = Fill("0", 4 - artMaxNum[i].Length) + artMaxNum[i];
                bytSub = StringToBcd(strTmp);
@@ -450,6 +453,8 @@ namespace LANDERA.Devices
             byte[][] bytTmp = new byte[10][];
             byte[] bytSub;
             int n = 0;
+            if (artno.Length > 10)
+                throw new ApplicationException("币种太多");
 
             for (int i = 0; i < artno.Length; i++)
             {
