@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 using System.Data.Odbc;
 using System.Data;
+using System.Globalization;
 using Sybase.Data.AseClient;
 using System.Net.NetworkInformation;
 
@@ -294,8 +295,8 @@ namespace HkExchangeSystem
             blockData.NodeExchger1 = szData.Substring(0, 6);
             blockData.NodeExchger2 = szData.Substring(12, 6);
             string dts = szData.Substring(24, 12);
-            DateTime.TryParse(dts.Substring(0, 2) + "/" + dts.Substring(2, 2) + "/" + dts.Substring(4, 2)
-                + " " + dts.Substring(6, 2) + ":" + dts.Substring(8, 2) + ":" + dts.Substring(10, 2), out blockData.ExchgTime);
+            DateTime.TryParseExact(dts.Substring(0, 2) + "/" + dts.Substring(2, 2) + "/" + dts.Substring(4, 2)
+                + " " + dts.Substring(6, 2) + ":" + dts.Substring(8, 2) + ":" + dts.Substring(10, 2), "yy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out blockData.ExchgTime);
             blockData.ArtDataList = new List<ArtData>();
 
             int curDataLength = szData.Length - 36;
@@ -483,8 +484,8 @@ namespace HkExchangeSystem
             blockData.NodeExchger1 = szData.Substring(6, 6);
             blockData.NodeExchger2 = szData.Substring(18, 6);
             string dts = szData.Substring(30, 12);
-            DateTime.TryParse(dts.Substring(0, 2) + "/" + dts.Substring(2, 2) + "/" + dts.Substring(4, 2)
-                + " " + dts.Substring(6, 2) + ":" + dts.Substring(8, 2) + ":" + dts.Substring(10, 2), out blockData.ExchgTime);
+            DateTime.TryParseExact(dts.Substring(0, 2) + "/" + dts.Substring(2, 2) + "/" + dts.Substring(4, 2)
+                + " " + dts.Substring(6, 2) + ":" + dts.Substring(8, 2) + ":" + dts.Substring(10, 2), "yy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out blockData.ExchgTime);
             blockData.ArtDataList = new List<ArtData>();
 
             int curDataLength = szData.Length - 36 - 6;
@@ -684,8 +685,8 @@ namespace HkExchangeSystem
             blockData.NodeExchger1 = szData.Substring(0, 12);
             blockData.NodeExchger2 = szData.Substring(12, 12);
             string dts = szData.Substring(24, 12);
-            DateTime.TryParse(dts.Substring(0, 2) + "/" + dts.Substring(2, 2) + "/" + dts.Substring(4, 2)
-                + " " + dts.Substring(6, 2) + ":" + dts.Substring(8, 2) + ":" + dts.Substring(10, 2), out blockData.ExchgTime);
+            DateTime.TryParseExact(dts.Substring(0, 2) + "/" + dts.Substring(2, 2) + "/" + dts.Substring(4, 2)
+                + " " + dts.Substring(6, 2) + ":" + dts.Substring(8, 2) + ":" + dts.Substring(10, 2), "yy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out blockData.ExchgTime);
             blockData.ArtDataList = new List<ArtData>();
 
             int curDataLength = szData.Length - 36;
@@ -735,7 +736,7 @@ namespace HkExchangeSystem
                     case ExchgMode.Enter:
                         if (curDataLength < 6) return false;
                         string fetched = szData.Substring(start, 6);
-                        DateTime.TryParse(fetched.Substring(0, 2) + "/" + fetched.Substring(2, 2) + "/" + fetched.Substring(4, 2), out ad.FetchDate);
+                        DateTime.TryParseExact(fetched.Substring(0, 2) + "/" + fetched.Substring(2, 2) + "/" + fetched.Substring(4, 2), "yy/MM/dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out ad.FetchDate);
 
                         start += 6; curDataLength -= 6; break;
                 }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using Xunit;
 using HkExchangeSystem;
 
@@ -151,6 +153,23 @@ namespace HkExchangeSystem.Tests
             Assert.Equal("A0012", enter.ArtInfo.Single().SysArtNo.Single());
             Assert.Equal(3, ts.DetailInfo[7].ArtInfo.Single().Number);
             Assert.Empty(ts.DetailInfo[7].ArtInfo.Single().ArtNo);
+        }
+
+        [Fact]
+        public void ReadsTimesUnderDayFirstCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            try
+            {
+                TaskStruct ts = new TaskStruct();
+                CardArtInfo.ReduceTaskInfo(new StringBuilder(ReadFile()), Nodes, ref ts);
+                Assert.Equal(new DateTime(2026, 12, 1, 9, 30, 0), ts.DetailInfo[0].ExchgTime);
+                Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), ts.DetailInfo[5].ExchgTime);
+                Assert.Equal(new DateTime(2026, 11, 30), ts.DetailInfo[6].ExchgTime);
+                Assert.Equal(new DateTime(2026, 12, 1, 11, 0, 0), ts.DetailInfo[7].ExchgTime);
+            }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         [Fact]
