@@ -1,7 +1,5 @@
 using System;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using Xunit;
 using HkExchangeSystem;
 
@@ -56,14 +54,11 @@ namespace HkExchangeSystem.Tests
         [Fact]
         public void TacticByDayUnderDayFirstCulture()
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
-            try
+            TestDb.UnderDayFirstCulture(() =>
             {
                 Assert.Equal("CAR01", Tactic.GetExchgGroup(new DateTime(2026, 12, 1, 15, 30, 0), new Line("L001")).Single().CarNo);
                 Assert.Equal("L002", Tactic.GetLine(new DateTime(2026, 12, 2, 0, 0, 1), new ExchgGroup("CAR01")).Single().SysLineNo);
-            }
-            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            });
         }
 
         [Fact]

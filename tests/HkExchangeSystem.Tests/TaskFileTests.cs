@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text;
-using System.Threading;
 using Xunit;
 using HkExchangeSystem;
 
@@ -158,9 +156,7 @@ namespace HkExchangeSystem.Tests
         [Fact]
         public void ReadsTimesUnderDayFirstCulture()
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
-            try
+            TestDb.UnderDayFirstCulture(() =>
             {
                 TaskStruct ts = new TaskStruct();
                 CardArtInfo.ReduceTaskInfo(new StringBuilder(ReadFile()), Nodes, ref ts);
@@ -168,8 +164,7 @@ namespace HkExchangeSystem.Tests
                 Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0), ts.DetailInfo[5].ExchgTime);
                 Assert.Equal(new DateTime(2026, 11, 30), ts.DetailInfo[6].ExchgTime);
                 Assert.Equal(new DateTime(2026, 12, 1, 11, 0, 0), ts.DetailInfo[7].ExchgTime);
-            }
-            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            });
         }
 
         [Fact]

@@ -1,7 +1,5 @@
 using System;
-using System.Globalization;
 using System.Linq;
-using System.Threading;
 using Xunit;
 using HkExchangeSystem;
 
@@ -56,16 +54,13 @@ namespace HkExchangeSystem.Tests
         [Fact]
         public void TaskDayUnderDayFirstCulture()
         {
-            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
-            try
+            TestDb.UnderDayFirstCulture(() =>
             {
                 DateTime day = new DateTime(2026, 12, 1, 12, 0, 0);
                 Assert.Equal("202612010003", Task.NewTaskNo(day));
                 Assert.Equal("202612010001", Task.GetTaskByLine(day, new Line("L001")).Single().TaskNo);
                 Assert.Equal("202612010001", Task.GetTaskByEmployee(day, new Employee("E001"), TaskState.StateDispatch).Single().TaskNo);
-            }
-            finally { Thread.CurrentThread.CurrentCulture = culture; }
+            });
         }
     }
 }

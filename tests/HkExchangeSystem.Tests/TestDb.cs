@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using HkExchangeSystem;
 using Mono.Data.Sqlite;
 
@@ -50,6 +52,17 @@ namespace HkExchangeSystem.Tests
                 created = true;
             }
             DbObject.ConnectionString = Connection;
+        }
+
+        /// <summary>
+        /// 在日在月前的区域性（en-GB）下执行，之后恢复原区域性
+        /// </summary>
+        public static void UnderDayFirstCulture(Action action)
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+            try { action(); }
+            finally { Thread.CurrentThread.CurrentCulture = culture; }
         }
 
         public static string Connection
