@@ -231,7 +231,7 @@ namespace HkExchangeSystem
                 bh.BlockHeadLength = (ushort)CardOper.Hex2Int(sbData.ToString(nAddrIndex * 2, 4), 4);
 
             if (!hasHead || bh.BlockHeadLength > (sbData.Length - nAddrIndex * 2) / 2) //包含数据不全
-            {//[4.2] 0020
+            {
                 if (tf.BlockHeadList.Count > 0)
                 {//舍弃不完整的块头数据
                     bh = tf.BlockHeadList[tf.BlockHeadList.Count - 1];
@@ -270,7 +270,7 @@ namespace HkExchangeSystem
                 }
             }
             else
-            {//[4.2] 0021
+            {
                 if (tf.BlockHeadList.Count > 0)
                 {//舍弃不完整的块头数据
                     bh = tf.BlockHeadList[tf.BlockHeadList.Count - 1];

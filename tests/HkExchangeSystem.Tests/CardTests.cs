@@ -6,7 +6,7 @@ using HkExchangeSystem;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J7 卡、终端机、物品
+    /// 卡、终端机、物品
     /// </summary>
     public class CardTests
     {

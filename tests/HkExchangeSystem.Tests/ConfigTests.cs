@@ -7,7 +7,7 @@ using LANDERA.Config;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J1 数据库设置（SystemDatabaseConfiguration、ConfigClass），J2 系统设置（SystemConfiguration）
+    /// 数据库设置（SystemDatabaseConfiguration、ConfigClass），系统设置（SystemConfiguration）
     /// </summary>
     public class ConfigTests
     {

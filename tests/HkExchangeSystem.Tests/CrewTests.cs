@@ -6,7 +6,7 @@ using HkExchangeSystem;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J5 配送小组与排班：ExchgGroup、Tactic、TaskExchgGroup
+    /// 配送小组与排班：ExchgGroup、Tactic、TaskExchgGroup
     /// </summary>
     public class CrewTests
     {

@@ -7,7 +7,7 @@ using Sybase.Data.AseClient;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J10 数据访问：DbObject 的各个方法与 DataTableEx.SelectDistinct
+    /// 数据访问：DbObject 的各个方法与 DataTableEx.SelectDistinct
     /// </summary>
     public class DbObjectTests
     {

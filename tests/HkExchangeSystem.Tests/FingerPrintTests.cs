@@ -7,7 +7,7 @@ using LANDERA.Devices;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J12 指纹：采集、建模板、保存、读回与比对，经指纹仪替身（MXFP_FINGER 指定手指图像）与数据库
+    /// 指纹：采集、建模板、保存、读回与比对，经指纹仪替身（MXFP_FINGER 指定手指图像）与数据库
     /// </summary>
     public class FingerPrintTests
     {

@@ -8,7 +8,7 @@ using LANDERA.Devices;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J13 手持机设置：HandSet 的每个 HS* 方法经串口（伪终端）发给手持机替身，从替身的日志读回
+    /// 手持机设置：HandSet 的每个 HS* 方法经串口（伪终端）发给手持机替身，从替身的日志读回
     /// </summary>
     public class HandSetTests : IDisposable
     {

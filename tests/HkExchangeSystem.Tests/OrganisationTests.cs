@@ -6,7 +6,7 @@ using HkExchangeSystem;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J3 机构：银行、分行、服务点、服务点类型、线路
+    /// 机构：银行、分行、服务点、服务点类型、线路
     /// </summary>
     public class OrganisationTests
     {

@@ -6,7 +6,7 @@ using HkExchangeSystem;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J4 员工：员工、员工类型、员工级别、菜单
+    /// 员工：员工、员工类型、员工级别、菜单
     /// </summary>
     public class StaffTests
     {

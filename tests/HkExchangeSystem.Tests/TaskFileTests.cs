@@ -8,7 +8,7 @@ using HkExchangeSystem;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J8 生成工引任务文件（CardArtInfo.BuildTaskInfo），J9 解析工引任务文件（ReduceTaskInfo 等）
+    /// 生成工引任务文件（CardArtInfo.BuildTaskInfo），解析工引任务文件（ReduceTaskInfo 等）
     /// </summary>
     public class TaskFileTests
     {

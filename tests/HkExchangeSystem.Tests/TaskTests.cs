@@ -6,7 +6,7 @@ using HkExchangeSystem;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J6 任务：Task、TaskDetail、TaskArtInfo
+    /// 任务：Task、TaskDetail、TaskArtInfo
     /// </summary>
     public class TaskTests
     {

@@ -8,7 +8,7 @@ using HkExchangeSystem;
 namespace HkExchangeSystem.Tests
 {
     /// <summary>
-    /// J11 管理卡密码验证：FrmVerifyPin 经 CardOper 与读卡器替身（上卡座 C001、副卡座 C009）
+    /// 管理卡密码验证：FrmVerifyPin 经 CardOper 与读卡器替身（上卡座 C001、副卡座 C009）
     /// </summary>
     public class VerifyPinTests
     {
