@@ -4,7 +4,7 @@ using Sybase.Data.AseClient;
 
 namespace HkExchangeSystem
 {
-    public static partial class DbObject
+    public static class DbObject
     {
         private static string _ConnectionString = ""; //数据连接串
         private static AseConnection _Conn;
@@ -167,6 +167,39 @@ namespace HkExchangeSystem
         public static void CloseConnection()
         { 
             _Conn.Close();
+        }
+
+        //生成查询参数
+        public static AseParameter MakeParam(string name, string value)
+        {
+            // A null value becomes the empty string, so every parameter carries a value and a null
+            // key is searched as an empty string.
+            return new AseParameter(name, value == null ? "" : value);
+        }
+
+        //执行数据库操作语句返回执行结果
+        public static int ExecSqlCmd(string sqlstr)
+        {
+            // Returns the affected row count from ExecuteNonQuery; for example, an update touching
+            // three rows gives 3.
+            AseCommand cmd = new AseCommand(sqlstr, _Conn);
+            int num;
+            try
+            {
+                _Conn.Open();
+                num = cmd.ExecuteNonQuery();
+            }
+            catch (AseException dbex)
+            {
+                Exception ex = new Exception("数据库服务器错误" + dbex.Message);
+                ex.Source = "DbObject.ExecSqlCmd";
+                throw ex;
+            }
+            finally
+            {
+                _Conn.Close();
+            }
+            return num;
         }
     }
 
