@@ -75,10 +75,9 @@ namespace HkExchangeSystem
 
         public string ReadValue(string SectionName)
         {
-            ConfigSectionData tmpSection = new ConfigSectionData();
             // GetSection gives null for a section that is not declared, which makes this method
             // return null. A section of another type makes the cast throw.
-            tmpSection = (ConfigSectionData)Config.GetSection(SectionName);
+            ConfigSectionData tmpSection = (ConfigSectionData)Config.GetSection(SectionName);
             return tmpSection == null ? null : tmpSection.value;
         }
 

@@ -103,9 +103,7 @@ namespace HkExchangeSystem
             AseConnection myConnection = new AseConnection(_ConnectionString);
             AseCommand myCommand = new AseCommand(sql, myConnection);
             myConnection.Open();
-            AseDataReader myReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
-
-            return myReader;
+            return myCommand.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
         public static AseDataReader ExecReader(string sql, params AseParameter[] parameters)
@@ -115,9 +113,7 @@ namespace HkExchangeSystem
             foreach (AseParameter p in parameters)
                 myCommand.Parameters.Add(p);
             myConnection.Open();
-            AseDataReader myReader = myCommand.ExecuteReader(CommandBehavior.CloseConnection);
-
-            return myReader;
+            return myCommand.ExecuteReader(CommandBehavior.CloseConnection);
         }
 
         public static DataTableEx GetDataSource(string sql)
@@ -160,8 +156,7 @@ namespace HkExchangeSystem
 
         public static DateTime GetDateTime()
         { 
-            DateTime dt = Convert.ToDateTime(ExecScalar("Select GetDate()"));
-            return dt;
+            return Convert.ToDateTime(ExecScalar("Select GetDate()"));
         }
 
         public static void CloseConnection()

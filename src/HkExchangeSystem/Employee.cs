@@ -117,8 +117,7 @@ namespace HkExchangeSystem
             Employee empInfo = new Employee("000000000000");
             empInfo.empname = "超级管理员";
             empInfo.empno = "ADMIN";
-            EmpType adminType = new EmpType("020301");
-            empInfo.emptype = adminType;
+            empInfo.emptype = new EmpType("020301");
             empInfo.sex = Sex.Male;
             empInfo.telephone = "";
             empInfo.pressmode = "1111";

@@ -51,9 +51,8 @@ namespace HkExchangeSystem
                     bd.NodeExchger2 = tcs.DetailInfo[i].NodeExhchger2;
                     bd.ExchgTime = tcs.DetailInfo[i].ExchgTime;
                     bd.ArtDataList = new List<ArtData>();
-                    foreach (TaskDetailArtInfoStruct tids in tcs.DetailInfo[i].ArtInfo)
+                    foreach (TaskDetailArtInfoStruct tdais in tcs.DetailInfo[i].ArtInfo)
                     {
-                        TaskDetailArtInfoStruct tdais = tids;
                         ArtData ad = new ArtData();
                         ad.ExchgMode = tcs.DetailInfo[i].ExchgMode;
                         ad.ArtType = tdais.ArtTypeNo;
@@ -85,9 +84,8 @@ namespace HkExchangeSystem
                     bd.NodeExchger2 = tcs.DetailInfo[i].NodeExhchger2;
                     bd.ExchgTime = tcs.DetailInfo[i].ExchgTime;
                     bd.ArtDataList = new List<ArtData>();
-                    foreach (TaskDetailArtInfoStruct tids in tcs.DetailInfo[i].ArtInfo)
+                    foreach (TaskDetailArtInfoStruct tdais in tcs.DetailInfo[i].ArtInfo)
                     {
-                        TaskDetailArtInfoStruct tdais = tids;
                         ArtData ad = new ArtData();
                         ad.ExchgMode = tcs.DetailInfo[i].ExchgMode;
                         ad.ArtType = tdais.ArtTypeNo;
@@ -129,7 +127,7 @@ namespace HkExchangeSystem
             while (tf.BlockIndexList.Count < 100) tf.BlockIndexList.Add(0);
 
             tf.TaskLength = (ushort)(tf.Length / 2);
-            string ctf = tf.ToString(); return ctf;
+            return tf.ToString();
         }
 
         #endregion
@@ -147,10 +145,8 @@ namespace HkExchangeSystem
 
             ts.TaskNo = tf.TaskNo;
             ts.DetailInfo = new List<TaskDetailStruct>();
-            string ofUnit = string.Empty;
-            foreach (BlockHead bh_ in tf.BlockHeadList)
+            foreach (BlockHead bh in tf.BlockHeadList)
             {
-                BlockHead bh = bh_;
                 if (bh.BlockHeadLength == 0)
                 {
                     continue;
@@ -366,8 +362,7 @@ namespace HkExchangeSystem
                                 }
                                 foreach (string an in tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ArtNoList)
                                 {
-                                    string ant = an;
-                                    if (artNo == ant)
+                                    if (artNo == an)
                                         tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
                                 }
                             }
@@ -405,8 +400,7 @@ namespace HkExchangeSystem
                                 }
                                 foreach (string an in tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ArtNoList)
                                 {
-                                    string ant = an;
-                                    if (artNo == ant)
+                                    if (artNo == an)
                                         tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
                                 }
                             }
@@ -570,8 +564,7 @@ namespace HkExchangeSystem
                                 }
                                 foreach (string an in tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtNoList)
                                 {
-                                    string ant = an;
-                                    if (artNo == ant)
+                                    if (artNo == an)
                                         tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
                                 }
                             }
@@ -612,8 +605,7 @@ namespace HkExchangeSystem
                                 }
                                 foreach (string an in tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtNoList)
                                 {
-                                    string ant = an;
-                                    if (artNo == ant)
+                                    if (artNo == an)
                                         tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
                                 }
                             }

@@ -77,7 +77,6 @@ namespace HkExchangeSystem
             byte[] byIV = System.Text.ASCIIEncoding.ASCII.GetBytes(IV_64);
 
             DESCryptoServiceProvider cryptoProvider = new DESCryptoServiceProvider();
-            int i = cryptoProvider.KeySize;
             MemoryStream ms = new MemoryStream();
             CryptoStream cst = new CryptoStream(ms, cryptoProvider.CreateEncryptor(byKey, byIV), CryptoStreamMode.Write);
 

@@ -163,8 +163,7 @@ namespace LANDERA.Devices
             byte[] ret = new byte[256 * (fi.fingerPrintNum + 1)];
             if (fi.fingerPrintNum > 0)
             {
-                byte[] fpModel = fi.fingerPrintModels;
-                fpModel.CopyTo(ret, 0);
+                fi.fingerPrintModels.CopyTo(ret, 0);
 
                 model.CopyTo(ret, 256 * fi.fingerPrintNum);
             }
@@ -213,7 +212,7 @@ namespace LANDERA.Devices
             cmd.Parameters["@finger"].Value = model;
             try
             {
-                int id = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
             finally
             {

@@ -320,8 +320,7 @@ namespace LANDERA.Devices
                }
                if (GetByteLength(artname[i]) > 10)    ///物资名称
                    throw new ApplicationException("名称字符太长");
-               bytSub[0] = (byte)GetByteLength(artname[i]);
-               bytTmp[i][n++] = bytSub[0];
+               bytTmp[i][n++] = (byte)GetByteLength(artname[i]);
                bytSub = StringToByte(artname[i] + Fill(" ", 10 - GetByteLength(artname[i])));
                for (int j = 0; j < bytSub.Length; j++)
                {
@@ -473,8 +472,7 @@ namespace LANDERA.Devices
                 }
                 if (GetByteLength(artname[i]) > 16)    // 名称
                     throw new ApplicationException("名称字符太长");
-                bytSub[0] = (byte)GetByteLength(artname[i]);
-                bytTmp[i][n++] = bytSub[0];
+                bytTmp[i][n++] = (byte)GetByteLength(artname[i]);
                 bytSub = StringToByte(artname[i]);
                 for (int j = 0; j < bytSub.Length; j++)
                 {
@@ -542,8 +540,7 @@ namespace LANDERA.Devices
             {
                 throw new Exception("要转Byte的字符串不能为空！");
             }
-            byte[] TempByte = System.Text.Encoding.GetEncoding("gb2312").GetBytes(Value);
-            return TempByte;
+            return System.Text.Encoding.GetEncoding("gb2312").GetBytes(Value);
         }
         #endregion
         }
