@@ -39,7 +39,7 @@ namespace HkExchangeSystem
             tf.BlockHeadList = new List<BlockHead>();
 
             ushort address = 8 + 2 * 100;
-            int start = 0; string bankNo = string.Empty;
+            int start = 0; string sysNodeNo = string.Empty;
             for (int i = 0; i < tcs.DetailInfo.Count; i++)
             {
                 if (string.IsNullOrEmpty(tcs.DetailInfo[i].OfUnit))
@@ -70,7 +70,7 @@ namespace HkExchangeSystem
                 }
             }           
 
-            start = 0; bankNo = string.Empty;
+            start = 0; sysNodeNo = string.Empty;
             Dictionary<string, int> lastBlock = new Dictionary<string, int>();//网点最后写入的数据块在块列表中的位置
             for (int i = 0; i < tcs.DetailInfo.Count; i++)
             {
@@ -110,16 +110,16 @@ namespace HkExchangeSystem
                     {
                         tf.BlockIndexList.Add(address);
                     }
-                    bankNo = tcs.DetailInfo[i].SysNodeNo;
+                    sysNodeNo = tcs.DetailInfo[i].SysNodeNo;
                     ushort bdl = (ushort)(bd.Length / 2 + 4);
 
-                    if (lastBlock.TryGetValue(bankNo, out start))
+                    if (lastBlock.TryGetValue(sysNodeNo, out start))
                     {//同网点的上一数据块链到本块
                         BlockHead bh = tf.BlockHeadList[start];
                         bh.NextBlockAddress = address;
                         tf.BlockHeadList[start] = bh;
                     }
-                    lastBlock[bankNo] = tf.BlockHeadList.Count;
+                    lastBlock[sysNodeNo] = tf.BlockHeadList.Count;
                     tf.BlockHeadList.Add(new BlockHead(bdl, 0, bd, 0));
                     address += bdl;
                 }
@@ -152,36 +152,36 @@ namespace HkExchangeSystem
                     continue;
                 }
 
-                foreach (ArtData ad_ in bh.BlockData.ArtDataList)
+                foreach (ArtData ad in bh.BlockData.ArtDataList)
                 {
                     TaskDetailStruct tds = new TaskDetailStruct();
-                    int start = 6;
+                    int exchgerLength = 6;
 
                     switch (new Node(sysNodeList[bh.BlockIndex]).OfBranch.OfBank.BankNo)
                     {
                         case "08":                              
-                            start = 6;   break;
+                            exchgerLength = 6;   break;
                         case "02":
-                            start = 6; break;
+                            exchgerLength = 6; break;
                         case "04":
-                            start = 12; break;
+                            exchgerLength = 12; break;
                         default:
-                            start = 6; break;
+                            exchgerLength = 6; break;
                     }
 
                     tds.SysNodeNo = sysNodeList[bh.BlockIndex];
                     tds.OfUnit = bh.BlockData.OfUnit;
-                    tds.NodeExhchger1 = bh.BlockData.NodeExchger1.Substring(0, start);
-                    tds.NodeExhchger2 = bh.BlockData.NodeExchger2.Substring(0, start);
+                    tds.NodeExhchger1 = bh.BlockData.NodeExchger1.Substring(0, exchgerLength);
+                    tds.NodeExhchger2 = bh.BlockData.NodeExchger2.Substring(0, exchgerLength);
                     tds.ExchgTime = bh.BlockData.ExchgTime;
                     tds.ArtInfo = new List<TaskDetailArtInfoStruct>();
-                    tds.ExchgMode = ad_.ExchgMode;
+                    tds.ExchgMode = ad.ExchgMode;
 
                     tds.TaskDetailState = TaskDetailState.StateComplete;
-                    switch (ad_.ExchgMode)
+                    switch (ad.ExchgMode)
                     {
                         case ExchgMode.Enter:
-                            tds.ExchgTime = ad_.FetchDate; break;
+                            tds.ExchgTime = ad.FetchDate; break;
                         case ExchgMode.UnFetch:
                             tds.TaskDetailState = TaskDetailState.StateException; break;
                         case ExchgMode.Fetched:
@@ -199,12 +199,12 @@ namespace HkExchangeSystem
                     }
 
                     TaskDetailArtInfoStruct tdais = new TaskDetailArtInfoStruct();
-                    tdais.ArtTypeNo = ad_.ArtType;
-                    tdais.Number = ad_.ArtNum;
-                    tdais.ArtNo = ad_.ArtNoList;
-                    tdais.DetailListNo = ad_.ListMenu;
-                    tdais.MoneyInfo = ad_.ArtMoneyInfo;
-                    tdais.SysArtNo = ad_.ArtNoList.ConvertAll<string>(ArtNo => { return Article.GetSysArtNo(string.IsNullOrEmpty(tds.OfUnit) ? tds.SysNodeNo : tds.OfUnit, tdais.ArtTypeNo, ArtNo); });
+                    tdais.ArtTypeNo = ad.ArtType;
+                    tdais.Number = ad.ArtNum;
+                    tdais.ArtNo = ad.ArtNoList;
+                    tdais.DetailListNo = ad.ListMenu;
+                    tdais.MoneyInfo = ad.ArtMoneyInfo;
+                    tdais.SysArtNo = ad.ArtNoList.ConvertAll<string>(ArtNo => { return Article.GetSysArtNo(string.IsNullOrEmpty(tds.OfUnit) ? tds.SysNodeNo : tds.OfUnit, tdais.ArtTypeNo, ArtNo); });
 
                     ts.DetailInfo[index].ArtInfo.Add(tdais);
                 }
@@ -331,15 +331,15 @@ namespace HkExchangeSystem
 
                 if (exchgMode == "A0")
                 {
-                    int st0 = start; int st0Length = curDataLength;
+                    int cashStart = start; int cashLength = curDataLength;
                     for (int i = 0; i < tf.BlockHeadList[tfnIndex].BlockData.ArtDataList.Count; i++)
                     {
                         if (tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ExchgMode == ExchgMode.Fetched
                            && new ArtType(tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ArtType).TypeName == "现金箱")
                         {
                             if (curDataLength < 4) return false;
-                            int st0_0 = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
-                            for (int j = 0; j < st0_0; j++)
+                            int boxCount = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
+                            for (int j = 0; j < boxCount; j++)
                             {
                                 int nArtLength = 6;
 
@@ -348,10 +348,10 @@ namespace HkExchangeSystem
                                 start += nArtLength; curDataLength -= nArtLength;
 
                                 if (curDataLength < 2) return false;
-                                int cur_st0_0 = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
+                                int moneyCount = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
                                 CashInfos ci = new CashInfos();
                                 ci.cashInfo = new List<MoneyData>();
-                                for (int s = 0; s < cur_st0_0; s++)
+                                for (int s = 0; s < moneyCount; s++)
                                 {
                                     if (curDataLength < 12) return false;
                                     MoneyData md = new MoneyData();
@@ -369,15 +369,15 @@ namespace HkExchangeSystem
                             i = tf.BlockHeadList[tfnIndex].BlockData.ArtDataList.Count;
                         }
                     }
-                    start = st0; curDataLength = st0Length;
+                    start = cashStart; curDataLength = cashLength;
                     for (int i = 0; i < tf.BlockHeadList[tfnIndex].BlockData.ArtDataList.Count; i++)
                     {
                         if (tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ExchgMode == ExchgMode.Fetched
                            && new ArtType(tf.BlockHeadList[tfnIndex].BlockData.ArtDataList[i].ArtType).TypeName == "现金票据箱")
                         {
                             if (curDataLength < 4) return false;
-                            int st0_0 = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
-                            for (int j = 0; j < st0_0; j++)
+                            int boxCount = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
+                            for (int j = 0; j < boxCount; j++)
                             {
                                 int nArtLength = 6;
 
@@ -386,10 +386,10 @@ namespace HkExchangeSystem
                                 start += nArtLength; curDataLength -= nArtLength;
 
                                 if (curDataLength < 2) return false;
-                                int cur_st0_0 = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
+                                int moneyCount = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
                                 CashInfos ci = new CashInfos();
                                 ci.cashInfo = new List<MoneyData>();
-                                for (int s = 0; s < cur_st0_0; s++)
+                                for (int s = 0; s < moneyCount; s++)
                                 {
                                     if (curDataLength < 12) return false;
                                     MoneyData md = new MoneyData();
@@ -438,17 +438,17 @@ namespace HkExchangeSystem
                 if (new ArtType(ad.ArtType).TypeName == "现金票据箱" || new ArtType(ad.ArtType).TypeName == "票据箱")
                 {
                     if (curDataLength < 4) return false;
-                    int st = int.Parse(szData.Substring(start, 4));
+                    int listCount = int.Parse(szData.Substring(start, 4));
                     start += 4; curDataLength -= 4;
                     ad.ListMenu = new List<string>();
-                    for (int i = 0; i < st; i++)
+                    for (int i = 0; i < listCount; i++)
                     {
                         if (curDataLength < 7) return false;
                         ad.ListMenu.Add(szData.Substring(start, 7));
                         start += 7; curDataLength -= 7;
                     }
                     //网点处理机指令字段为N/A、A、N/N/A、A/A整字节对齐，不是偶数个16进制数的要做单字节对齐操作
-                    if (st * 7 % 2 == 1)
+                    if (listCount * 7 % 2 == 1)
                     {
                         start++; curDataLength--;
                     }
@@ -520,25 +520,25 @@ namespace HkExchangeSystem
 
                 if (exchgMode == "A0")
                 {
-                    int st0 = start; int st0Length = curDataLength;
+                    int cashStart = start; int cashLength = curDataLength;
 
-                    int offst = 0;
+                    int unitIndex = 0;
                     for (int i = 0; i < tf.BlockHeadList.Count; i++)
                     {
                         if (tf.BlockHeadList[i].BlockData.OfUnit == blockData.OfUnit)
                         {
-                            offst = i;
+                            unitIndex = i;
                             break;
                         }
                     }
-                    for (int i = 0; i < tf.BlockHeadList[offst].BlockData.ArtDataList.Count; i++)
+                    for (int i = 0; i < tf.BlockHeadList[unitIndex].BlockData.ArtDataList.Count; i++)
                     {
-                        if (tf.BlockHeadList[offst].BlockData.ArtDataList[i].ExchgMode == ExchgMode.Fetched
-                           && new ArtType(tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtType).TypeName == "现金箱")
+                        if (tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ExchgMode == ExchgMode.Fetched
+                           && new ArtType(tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ArtType).TypeName == "现金箱")
                         {
                             if (curDataLength < 4) return false;
-                            int st0_0 = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
-                            for (int j = 0; j < st0_0; j++)
+                            int boxCount = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
+                            for (int j = 0; j < boxCount; j++)
                             {
                                 int nArtLength = 6;
 
@@ -547,10 +547,10 @@ namespace HkExchangeSystem
                                 start += nArtLength; curDataLength -= nArtLength;
 
                                 if (curDataLength < 2) return false;
-                                int cur_st0_0 = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
+                                int moneyCount = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
                                 CashInfos ci = new CashInfos();
                                 ci.cashInfo = new List<MoneyData>();
-                                for (int s = 0; s < cur_st0_0; s++)
+                                for (int s = 0; s < moneyCount; s++)
                                 {
                                     if (curDataLength < 12) return false;
                                     MoneyData md = new MoneyData();
@@ -562,24 +562,24 @@ namespace HkExchangeSystem
                                     curDataLength -= 12;
                                     ci.cashInfo.Add(md);
                                 }
-                                foreach (string an in tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtNoList)
+                                foreach (string an in tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ArtNoList)
                                 {
                                     if (artNo == an)
-                                        tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
+                                        tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
                                 }
                             }
-                            i = tf.BlockHeadList[offst].BlockData.ArtDataList.Count;
+                            i = tf.BlockHeadList[unitIndex].BlockData.ArtDataList.Count;
                         }
                     }
-                    start = st0; curDataLength = st0Length;
-                    for (int i = 0; i < tf.BlockHeadList[offst].BlockData.ArtDataList.Count; i++)
+                    start = cashStart; curDataLength = cashLength;
+                    for (int i = 0; i < tf.BlockHeadList[unitIndex].BlockData.ArtDataList.Count; i++)
                     {
-                        if (tf.BlockHeadList[offst].BlockData.ArtDataList[i].ExchgMode == ExchgMode.Fetched
-                           && new ArtType(tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtType).TypeName == "现金票据箱")
+                        if (tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ExchgMode == ExchgMode.Fetched
+                           && new ArtType(tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ArtType).TypeName == "现金票据箱")
                         {
                             if (curDataLength < 4) return false;
-                            int st0_0 = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
-                            for (int j = 0; j < st0_0; j++)
+                            int boxCount = int.Parse(szData.Substring(start, 4)); start += 4; curDataLength -= 4;
+                            for (int j = 0; j < boxCount; j++)
                             {
                                 int nArtLength = 6;
 
@@ -588,10 +588,10 @@ namespace HkExchangeSystem
                                 start += nArtLength; curDataLength -= nArtLength;
 
                                 if (curDataLength < 2) return false;
-                                int cur_st0_0 = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
+                                int moneyCount = int.Parse(szData.Substring(start, 2)); start += 2; curDataLength -= 2;
                                 CashInfos ci = new CashInfos();
                                 ci.cashInfo = new List<MoneyData>();
-                                for (int s = 0; s < cur_st0_0; s++)
+                                for (int s = 0; s < moneyCount; s++)
                                 {
                                     if (curDataLength < 12) return false;
                                     MoneyData md = new MoneyData();
@@ -603,13 +603,13 @@ namespace HkExchangeSystem
                                     curDataLength -= 12;
                                     ci.cashInfo.Add(md);
                                 }
-                                foreach (string an in tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtNoList)
+                                foreach (string an in tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ArtNoList)
                                 {
                                     if (artNo == an)
-                                        tf.BlockHeadList[offst].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
+                                        tf.BlockHeadList[unitIndex].BlockData.ArtDataList[i].ArtMoneyInfo.Add(ci);
                                 }
                             }
-                            i = tf.BlockHeadList[offst].BlockData.ArtDataList.Count;
+                            i = tf.BlockHeadList[unitIndex].BlockData.ArtDataList.Count;
                         }
                     }
                     break;
@@ -638,17 +638,17 @@ namespace HkExchangeSystem
                 if (new ArtType(ad.ArtType).TypeName == "现金票据箱" || new ArtType(ad.ArtType).TypeName == "票据箱")
                 {
                     if (curDataLength < 4) return false;
-                    int st = int.Parse(szData.Substring(start, 4));
+                    int listCount = int.Parse(szData.Substring(start, 4));
                     start += 4; curDataLength -= 4;
                     ad.ListMenu = new List<string>();
-                    for (int i = 0; i < st; i++)
+                    for (int i = 0; i < listCount; i++)
                     {
                         if (curDataLength < 7) return false;
                         ad.ListMenu.Add(szData.Substring(start, 7));
                         start += 7; curDataLength -= 7;
                     }
                     //网点处理机指令字段为N/A、A、N/N/A、A/A整字节对齐，不是偶数个16进制数的要做单字节对齐操作
-                    if (st * 7 % 2 == 1)
+                    if (listCount * 7 % 2 == 1)
                     {
                         start++; curDataLength--;
                     }

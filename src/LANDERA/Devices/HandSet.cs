@@ -34,7 +34,7 @@ namespace LANDERA.Devices
 
         const byte COMM_SET_EXCHOPERNO_LEN = 0x85; //设置物品编号长度。手持机COMM_CONF_EXCHOPNO_LEN
 
-        const byte COMM_SET_NETMODE = 0x86;//设置节点号。手持机COMM_CONF_NODENO
+        const byte COMM_SET_NETNODE = 0x86;//设置节点号。手持机COMM_CONF_NODENO
 
         const byte COMM_NAME_OPERTYPE = 0x87;//命名操作类型。手持机COMM_CONF_OPERNAME
 
@@ -223,7 +223,7 @@ namespace LANDERA.Devices
             byte[] bytTmp = Encoding.ASCII.GetBytes(NetNode.ToString());
             bytTmp[0] = (byte)(bytTmp[0] & 0x0f);
             if (HSConnect(sPort))
-                if (HSData(COMM_SET_NETMODE, 1, bytTmp))
+                if (HSData(COMM_SET_NETNODE, 1, bytTmp))
                 {
                     _HsSerialPort.Close();
                     return true;
