@@ -12,27 +12,27 @@ namespace HkExchangeSystem
         /// </summary>
         public ExchgMode ExchgMode;
         /// <summary>
-        /// 艺术品类型
+        /// 物品类型
         /// </summary>
         public string ArtType;
         /// <summary>
-        /// 发行日期
+        /// 入库日期
         /// </summary>
         public DateTime FetchDate;
         /// <summary>
-        /// 发行数量
+        /// 物品数量
         /// </summary>
         public int ArtNum;
         /// <summary>
-        /// 藏品编号列表
+        /// 物品编号列表
         /// </summary>
         public List<string> ArtNoList;
         /// <summary>
-        /// 兑换货币面额
+        /// 点钞信息
         /// </summary>
         public List<CashInfos> ArtMoneyInfo;
         /// <summary>
-        /// 菜单信息
+        /// 明细编号列表
         /// </summary>
         public List<string> ListMenu;
         public int Length
