@@ -65,7 +65,7 @@ namespace HkExchangeSystem
                 }
 
             }
-            if (Convert.ToBoolean(strBld1.Length % 2))
+            if (strBld1.Length % 2 != 0)
                 strBld1.Append("0");
             strBld.Append(strBld1);
             return strBld.ToString();

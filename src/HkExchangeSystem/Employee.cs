@@ -96,7 +96,7 @@ namespace HkExchangeSystem
                 empno = dse[0, "c_empno"].ToString();
                 empname = dse[0, "c_empname"].ToString();
                 password = dse[0, "c_password"].ToString();
-                sex = (Sex)Enum.Parse(typeof(Sex), ((bool)dse[0, "c_sex"]) ? "1" : "0");
+                sex = (bool)dse[0, "c_sex"] ? Sex.Male : Sex.Female;
                 id = dse[0, "c_id"].ToString();
                 telephone = dse[0, "c_telephone"].ToString();
                 address = dse[0, "c_address"].ToString();
